@@ -3,7 +3,6 @@ using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using LORRIVEX.Framework.Authorization.Entities;
-using LORRIVEX.Framework.Core.UI.WPF.Converters;
 using LORRIVEX.Framework.Resources;
 using LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces;
 using LORRIVEX.Logging;
@@ -15,7 +14,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using UIWpfBase.Helpers;
 using LORRIVEX.Framework.Authorization.UI.ViewModels.Helper;
 using ValidationError = LORRIVEX.Framework.Authorization.UI.ViewModels.Helper.ValidationError;
 

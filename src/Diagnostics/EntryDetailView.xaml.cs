@@ -51,12 +51,12 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
 
         private void mniUnzip_ItemClick(object sender, ItemClickEventArgs e)
         {
-            this._model.ConvertText(ConversionType.UNPACK, this._logViewModel.DeserializeLevels, this._logViewModel.DeserializeShowArrays);
+            this._model.ConvertText(ConversionType.Unzip, this._logViewModel.DeserializeLevels, this._logViewModel.DeserializeShowArrays);
         }
 
         private void mniDeserialize_ItemClick(object sender, ItemClickEventArgs e)
         {
-            this._model.ConvertText(ConversionType.DESERIALIZE, this._logViewModel.DeserializeLevels, this._logViewModel.DeserializeShowArrays);
+            this._model.ConvertText(ConversionType.Deserialize, this._logViewModel.DeserializeLevels, this._logViewModel.DeserializeShowArrays);
         }
     }
 }

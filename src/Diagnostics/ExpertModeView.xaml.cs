@@ -56,7 +56,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
             }
             else
             {
-                MessageHandlerHelper.ShowMessage(LocalizableStrings.diagnostics_expertmodeerror, MessageType.ERROR, null);
+                MessageHandlerHelper.ShowMessage(LocalizableStrings.diagnostics_expertmodeerror, MessageType.Error, null);
                 this.Close();
             }
         }

@@ -751,7 +751,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
                 // opens.
                 entryDetailVM.ExpertMode = _model.ExpertMode;
                 EntryDetailView entryView = new EntryDetailView(entryDetailVM, _model);
-                this.FindParentWindow().Show();
+                entryView.Show();
             }
             catch (Exception exception)
             {

@@ -42,7 +42,7 @@ namespace LORRIVEX.Framework.UI.WPF.Helpers
         /// <param name="type">The type.</param>
         /// <returns>Message result.</returns>
         /// <param name="ex">The ex.</param>
-        public static MessageResult ShowMessage(string message, MessageType type, System.Exception ex = null)
+        public static MessageResult ShowMessage(string message, MessageType type = MessageType.Information, System.Exception ex = null)
         {
             // None stays in place if type matches no case below; the mapping then leaves result as
             // OK.
@@ -92,6 +92,7 @@ namespace LORRIVEX.Framework.UI.WPF.Helpers
                             break;
 
                         case MessageType.YesNo:
+                        case MessageType.Question:
                             innerResult = MessageBox.Show(selectedWindow, message, LocalizableStrings.global_question, MessageBoxButton.YesNo, MessageBoxImage.Question);
                             break;
                     }
@@ -118,6 +119,7 @@ namespace LORRIVEX.Framework.UI.WPF.Helpers
                             break;
 
                         case MessageType.YesNo:
+                        case MessageType.Question:
                             innerResult = MessageBox.Show(message, LocalizableStrings.global_question, MessageBoxButton.YesNo, MessageBoxImage.Question);
                             break;
                     }

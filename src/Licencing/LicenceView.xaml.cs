@@ -195,7 +195,7 @@ namespace LORRIVEX.Framework.UI.WPF.Licencing
                         uiPanel.Children.Add(this._overviewControl);
                         break;
 
-                    case ViewContext.Detail:
+                    case ViewContext.LicenceDetail:
                         mniLicenceDetails.IsChecked = true;
                         if (this._detailControl == null)
                         {
@@ -279,7 +279,7 @@ namespace LORRIVEX.Framework.UI.WPF.Licencing
 
         private void mniLicenceDetails_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
         {
-            this.MyViewModel.CurrentViewContext = ViewContext.Detail;
+            this.MyViewModel.CurrentViewContext = ViewContext.LicenceDetail;
         }
 
         private void mniAddLicence_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)

@@ -1,0 +1,158 @@
+namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using LORRIVEX.Framework.Authorization.Entities;
+    using LORRIVEX.Framework.Authorization.UI.ViewModels.Helper;
+
+    /// <summary>
+    /// The users and what the logged-in user may do with them.
+    /// </summary>
+    public interface IUserOverviewViewModel
+    {
+        /// <summary>
+        /// Raised when another user logs in.
+        /// </summary>
+        event EventHandler LoggedInUserChanged;
+
+        /// <summary>
+        /// Raised when the logged-in user's details change.
+        /// </summary>
+        event EventHandler LoggedInUserDetailsChanged;
+
+        /// <summary>
+        /// Raised when the users were read again.
+        /// </summary>
+        event EventHandler UsersListChanged;
+
+        /// <summary>
+        /// Gets the users.
+        /// </summary>
+        IList<User> Users { get; }
+
+        /// <summary>
+        /// Gets the logged-in user.
+        /// </summary>
+        User CurrentUser { get; }
+
+        /// <summary>
+        /// Gets the system user's id.
+        /// </summary>
+        int SystemUserId { get; }
+
+        bool CanBeHandledByCurrentUser(User user);
+
+        bool CanBeEditedByCurrentUser(User user);
+
+        bool CanBeDeletedByCurrentUser(User user);
+
+        bool CanCurrentUserCreateUser();
+
+        bool CanCurrenUserModifyUsers();
+
+        /// <summary>
+        /// Gets the edit view model of a user, or of a new one for null.
+        /// </summary>
+        IUserEditViewModel GetUserEditViewModel(User user);
+
+        /// <summary>
+        /// Reads the users again.
+        /// </summary>
+        void RefreshUsers();
+
+        /// <summary>
+        /// Deletes a user.
+        /// </summary>
+        void DeleteUser(User user);
+    }
+
+    /// <summary>
+    /// The working copy of an edited user.
+    /// </summary>
+    public class UserEdit : INotifyPropertyChanged
+    {
+        private string _password;
+        private string _passwordRepeated;
+
+        /// <inheritdoc />
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Gets or sets the copy of the user.
+        /// </summary>
+        public User User { get; set; }
+
+        /// <summary>
+        /// Gets or sets the roles that may be given.
+        /// </summary>
+        public IList<Role> Roles { get; set; }
+
+        /// <summary>
+        /// Gets or sets the permissions the grid shows, in the order of AvailablePermissions.
+        /// </summary>
+        public IList<PermissionInfo> Permissions { get; set; }
+
+        /// <summary>
+        /// Gets or sets the new password; empty keeps the old one.
+        /// </summary>
+        public string Password
+        {
+            get { return _password; }
+            set { _password = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Password))); }
+        }
+
+        /// <summary>
+        /// Gets or sets the repeated new password.
+        /// </summary>
+        public string PasswordRepeated
+        {
+            get { return _passwordRepeated; }
+            set { _passwordRepeated = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PasswordRepeated))); }
+        }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the user is someone else with the logged-in
+        /// user's role.
+        /// </summary>
+        public bool IsSameRole { get; set; }
+    }
+
+    /// <summary>
+    /// Edits a user.
+    /// </summary>
+    public interface IUserEditViewModel
+    {
+        /// <summary>
+        /// Raised when the edited user changed outside the editors.
+        /// </summary>
+        event EventHandler UserChanged;
+
+        UserEdit UserEdit { get; }
+
+        IList<PermissionInfo> AvailablePermissions { get; }
+
+        User CurrentUser { get; }
+
+        int SystemUserId { get; }
+
+        int AuthorizationApplicationId { get; }
+
+        bool AllowCardReaderLogin { get; }
+
+        /// <summary>
+        /// Validates the working copy.
+        /// </summary>
+        bool Validate(out IList<ValidationError> errors);
+
+        /// <summary>
+        /// Writes the working copy.
+        /// </summary>
+        bool Save();
+
+        /// <summary>
+        /// Puts the next card the reader reports into the user's CardUID.
+        /// </summary>
+        void GetCardUid();
+    }
+}
