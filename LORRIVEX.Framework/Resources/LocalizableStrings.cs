@@ -31,6 +31,18 @@ namespace LORRIVEX.Framework.Resources
 
         public static string authorization_userdeletefailure => "The user could not be deleted.";
 
+        public static string authorization_valuerequired => "A value is required.";
+
+        public static string authorization_valuenotunique => "The value is already in use.";
+
+        public static string authorization_valuenotpositive => "The value must be greater than zero.";
+
+        public static string authorization_passwordsnotequal => "The passwords are not equal.";
+
+        public static string authorization_parentroleinvalid => "A role cannot be its own parent or the parent of its parent.";
+
+        public static string authorization_valuetoolong => "The value is too long.";
+
         public static string global_errorunexpected => "An unexpected error occurred.";
 
         public static string global_error => "Error";

@@ -264,6 +264,10 @@ namespace DevExpress.Xpf.Grid
     /// </summary>
     public class TableView : Control
     {
+        private bool _allowEditing = true;
+        private Style _rowStyle;
+        private Style _cellStyle;
+
         public event FocusedRowChangedEventHandler FocusedRowChanged;
 
         public event ShowingEditorEventHandler ShowingEditor;
@@ -274,17 +278,29 @@ namespace DevExpress.Xpf.Grid
 
         public bool ShowGroupPanel { get; set; }
 
-        public bool AllowEditing { get; set; } = true;
+        public bool AllowEditing
+        {
+            get { return _allowEditing; }
+            set { _allowEditing = value; Apply(); }
+        }
 
         /// <summary>
         /// Gets or sets the style of the rows (RowData).
         /// </summary>
-        public Style RowStyle { get; set; }
+        public Style RowStyle
+        {
+            get { return _rowStyle; }
+            set { _rowStyle = value; Apply(); }
+        }
 
         /// <summary>
         /// Gets or sets the style of the cells.
         /// </summary>
-        public Style CellStyle { get; set; }
+        public Style CellStyle
+        {
+            get { return _cellStyle; }
+            set { _cellStyle = value; Apply(); }
+        }
 
         /// <summary>
         /// Gets or sets the template of a group row's value (a GridGroupValueData).
@@ -303,6 +319,19 @@ namespace DevExpress.Xpf.Grid
         }
 
         internal GridControl Grid { get; set; }
+
+        /// <summary>
+        /// Hands the view's settings to the grid; a view in XAML is set before its own properties.
+        /// </summary>
+        internal void Apply()
+        {
+            if (Grid != null)
+            {
+                Grid.DataGrid.IsReadOnly = !AllowEditing;
+                Grid.DataGrid.RowStyle = RowStyle;
+                Grid.DataGrid.CellStyle = CellStyle;
+            }
+        }
 
         public void CloseEditor()
         {
@@ -438,9 +467,7 @@ namespace DevExpress.Xpf.Grid
             {
                 _view = value;
                 _view.Grid = this;
-                DataGrid.IsReadOnly = !value.AllowEditing;
-                DataGrid.RowStyle = value.RowStyle;
-                DataGrid.CellStyle = value.CellStyle;
+                _view.Apply();
             }
         }
 

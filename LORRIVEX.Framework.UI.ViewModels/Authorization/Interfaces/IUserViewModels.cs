@@ -72,6 +72,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
     /// </summary>
     public class UserEdit : INotifyPropertyChanged
     {
+        private User _user;
         private string _password;
         private string _passwordRepeated;
 
@@ -79,9 +80,13 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Gets or sets the copy of the user.
+        /// Gets or sets the copy of the user; setting it again makes the editors read it anew.
         /// </summary>
-        public User User { get; set; }
+        public User User
+        {
+            get { return _user; }
+            set { _user = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(User))); }
+        }
 
         /// <summary>
         /// Gets or sets the roles that may be given.
