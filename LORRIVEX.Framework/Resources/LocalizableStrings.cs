@@ -43,6 +43,8 @@ namespace LORRIVEX.Framework.Resources
 
         public static string authorization_valuetoolong => "The value is too long.";
 
+        public static string authorization_connectionfailed => "The connection to the domain failed.";
+
         public static string global_errorunexpected => "An unexpected error occurred.";
 
         public static string global_error => "Error";

@@ -1,14 +1,18 @@
 namespace LORRIVEX.Framework.Authorization.Entities
 {
     using System.Collections.Generic;
+    using System.ComponentModel;
     using System.Linq;
     using System.Text.Json.Serialization;
 
     /// <summary>
     /// A role: its flags on each permission, never more than its parent role's.
     /// </summary>
-    public class Role
+    public class Role : INotifyPropertyChanged
     {
+        /// <inheritdoc />
+        public event PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// Gets or sets the role id.
         /// </summary>
@@ -41,7 +45,12 @@ namespace LORRIVEX.Framework.Authorization.Entities
         public Role ParentRole
         {
             get { return _parentRole; }
-            set { _parentRole = value; ParentRoleId = value?.RoleId; }
+            set
+            {
+                _parentRole = value;
+                ParentRoleId = value?.RoleId;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ParentRole)));
+            }
         }
 
         /// <summary>
