@@ -6,8 +6,9 @@ namespace LORRIVEX.Logging
     using System.Threading;
 
     /// <summary>
-    /// Appends log lines <c>date [thread] LEVEL logger - message</c> to a file in a folder set once
-    /// at start; the exception's text follows on the next lines.
+    /// Appends log lines <c>date [thread] LEVEL logger - message</c> (levels FATAL, ERROR, WARN,
+    /// INFO, DEBUG) to a file in a folder set once at start; the exception's text follows on the
+    /// next lines.
     /// </summary>
     public static class ApplicationLogger
     {
@@ -43,22 +44,6 @@ namespace LORRIVEX.Logging
         public static void LogError(string message, Exception exception)
         {
             Log("ERROR", message, exception);
-        }
-
-        /// <summary>
-        /// Logs a warning.
-        /// </summary>
-        public static void LogWarning(string message, Exception exception = null)
-        {
-            Log("WARN", message, exception);
-        }
-
-        /// <summary>
-        /// Logs an information.
-        /// </summary>
-        public static void LogInfo(string message)
-        {
-            Log("INFO", message, null);
         }
 
         private static void Log(string level, string message, Exception exception)
