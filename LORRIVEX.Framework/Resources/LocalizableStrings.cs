@@ -45,6 +45,24 @@ namespace LORRIVEX.Framework.Resources
 
         public static string authorization_connectionfailed => "The connection to the domain failed.";
 
+        public static string licencing_product => "Product";
+
+        public static string licencing_state => "Licence";
+
+        public static string licencing_hardwareid => "Hardware ID";
+
+        public static string licencing_notlicensed => "Not licensed";
+
+        public static string licencing_validuntil => "Valid until {0:d}";
+
+        public static string licencing_daysleft => "{0} days left";
+
+        public static string licencing_keyrefused => "The licence key was refused: {0}";
+
+        public static string licencing_activationrefused => "The activation was refused.";
+
+        public static string licencing_filenotread => "The licence file could not be read: {0}";
+
         public static string global_errorunexpected => "An unexpected error occurred.";
 
         public static string global_error => "Error";
