@@ -63,6 +63,8 @@ namespace LORRIVEX.Framework.Resources
 
         public static string licencing_filenotread => "The licence file could not be read: {0}";
 
+        public static string notification_nolink => "The notification has no link.";
+
         public static string global_errorunexpected => "An unexpected error occurred.";
 
         public static string global_error => "Error";
