@@ -1,34 +1,69 @@
 namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
 {
-    using System;
+    using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.ComponentModel;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json;
 
     /// <summary>
     /// The communication configurations of a file: the list, the selected one, and saving.
     /// </summary>
-    public class CommunicationConfigurationListViewModel
+    public class CommunicationConfigurationListViewModel : INotifyPropertyChanged
     {
+        private readonly string _path;
+        private readonly List<CommunicationConfiguration> _stored;
+        private CommunicationConfiguration _selectedConfiguration;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CommunicationConfigurationListViewModel"/> class.
+        /// </summary>
+        /// <param name="path">The file of the configurations.</param>
+        public CommunicationConfigurationListViewModel(string path)
+        {
+            _path = path;
+            _stored = File.Exists(path) ? JsonSerializer.Deserialize<List<CommunicationConfiguration>>(File.ReadAllText(path)) : new List<CommunicationConfiguration>();
+            Configurations = new ObservableCollection<CommunicationConfiguration>(_stored.Select(x => x.Copy()));
+        }
+
+        /// <inheritdoc />
+        public event PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// Gets the configurations.
         /// </summary>
-        public ObservableCollection<CommunicationConfiguration> Configurations { get; } = new ObservableCollection<CommunicationConfiguration>();
+        public ObservableCollection<CommunicationConfiguration> Configurations { get; }
 
         /// <summary>
         /// Gets or sets the selected configuration.
         /// </summary>
-        public CommunicationConfiguration SelectedConfiguration { get; set; }
+        public CommunicationConfiguration SelectedConfiguration
+        {
+            get
+            {
+                return _selectedConfiguration;
+            }
+
+            set
+            {
+                _selectedConfiguration = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedConfiguration)));
+            }
+        }
 
         /// <summary>
         /// Gets a value indicating whether any configuration differs from what is stored.
         /// </summary>
-        public bool IsModified => throw new NotImplementedException();
+        public bool IsModified => Configurations.Where((x, i) => !x.Equals(_stored[i])).Any();
 
         /// <summary>
         /// Stores one configuration.
         /// </summary>
         public void Save(CommunicationConfiguration configuration)
         {
-            throw new NotImplementedException();
+            _stored[Configurations.IndexOf(configuration)] = configuration.Copy();
+            Write();
         }
 
         /// <summary>
@@ -36,7 +71,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
         /// </summary>
         public void Cancel(CommunicationConfiguration configuration)
         {
-            throw new NotImplementedException();
+            configuration.CopyFrom(_stored[Configurations.IndexOf(configuration)]);
         }
 
         /// <summary>
@@ -44,15 +79,28 @@ namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
         /// </summary>
         public void SaveAll()
         {
-            throw new NotImplementedException();
+            for (var i = 0; i < Configurations.Count; i++)
+            {
+                _stored[i] = Configurations[i].Copy();
+            }
+
+            Write();
+        }
+
+        private void Write()
+        {
+            File.WriteAllText(_path, JsonSerializer.Serialize(_stored, new JsonSerializerOptions { WriteIndented = true }));
         }
     }
 
     /// <summary>
     /// A communication configuration.
     /// </summary>
-    public class CommunicationConfiguration
+    public class CommunicationConfiguration : INotifyPropertyChanged
     {
+        /// <inheritdoc />
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public string Name { get; set; }
 
         public bool Enabled { get; set; }
@@ -60,5 +108,27 @@ namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
         public string Address { get; set; }
 
         public int Port { get; set; }
+
+        /// <summary>
+        /// Tells whether the other configuration has the same values.
+        /// </summary>
+        public bool Equals(CommunicationConfiguration other)
+        {
+            return other != null && Name == other.Name && Enabled == other.Enabled && Address == other.Address && Port == other.Port;
+        }
+
+        internal CommunicationConfiguration Copy()
+        {
+            return new CommunicationConfiguration { Name = Name, Enabled = Enabled, Address = Address, Port = Port };
+        }
+
+        internal void CopyFrom(CommunicationConfiguration other)
+        {
+            Name = other.Name;
+            Enabled = other.Enabled;
+            Address = other.Address;
+            Port = other.Port;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+        }
     }
 }

@@ -65,6 +65,8 @@ namespace LORRIVEX.Framework.Resources
 
         public static string notification_nolink => "The notification has no link.";
 
+        public static string settings_restartnow => "The settings are saved. They take effect after a restart. Restart the application now?";
+
         public static string global_errorunexpected => "An unexpected error occurred.";
 
         public static string global_error => "Error";
