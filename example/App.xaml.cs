@@ -20,7 +20,7 @@ namespace LORRIVEX.Example
         {
             var data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LORRIVEX.Example");
             Directory.CreateDirectory(data);
-            ApplicationLogger.Configure(Path.Combine(data, "Logs"));
+            ApplicationLogger.Configure(ApplicationLogger.DefaultFolder);
             MessageHandlerHelper.Initialize();
             FilePickerHandlerHelper.Initialize();
             WPFApplicationHelper.Initialize();
