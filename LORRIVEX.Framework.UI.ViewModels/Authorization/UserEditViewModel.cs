@@ -38,7 +38,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
             UserEdit = new UserEdit
             {
                 User = copy,
-                Roles = service.Roles.Where(x => current?.Role != null && x.IsChildOf(current.Role) || x.RoleId == copy.RoleId).ToList(),
+                Roles = service.Roles.Where(x => (current?.Role != null && x.IsChildOf(current.Role)) || x.RoleId == copy.RoleId).ToList(),
                 Permissions = AvailablePermissions,
                 IsSameRole = !_isNew && current != null && copy.UserId != current.UserId && copy.RoleId == current.RoleId,
             };

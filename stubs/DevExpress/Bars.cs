@@ -82,7 +82,7 @@ namespace DevExpress.Xpf.Bars
     }
 
     /// <summary>
-    /// An item holding an editor: a labelled text box whose text is the EditValue.
+    /// An item holding a numeric editor: a labelled text box whose whole number is the EditValue.
     /// </summary>
     public class BarEditItem : ContentControl
     {
@@ -94,7 +94,13 @@ namespace DevExpress.Xpf.Bars
 
         public BarEditItem()
         {
-            _box.TextChanged += (s, e) => EditValue = _box.Text;
+            _box.TextChanged += (s, e) =>
+            {
+                if (int.TryParse(_box.Text, out var value))
+                {
+                    EditValue = value;
+                }
+            };
         }
 
         public event RoutedEventHandler EditValueChanged;
