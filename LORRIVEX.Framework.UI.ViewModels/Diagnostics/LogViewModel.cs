@@ -132,6 +132,8 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics
         {
             if (_monitors.TryGetValue(tabId, out var monitor))
             {
+                // DocumentChanged is raised on the thread that enabled the monitoring (the view's).
+                monitor.Context = SynchronizationContext.Current;
                 monitor.Timer?.Dispose();
                 monitor.Timer = enable ? new Timer(x => Poll(tabId, monitor), null, 250, 250) : null;
             }
@@ -284,7 +286,15 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics
                         if (entries.Count > 0 && SelectedFiles.TryGetValue(tabId, out var list))
                         {
                             list.AddRange(entries);
-                            DocumentChanged?.Invoke(this, new DocumentChangedEventArgs { TabName = tabId, NewEntries = entries, ChangedFile = monitor.File });
+                            var args = new DocumentChangedEventArgs { TabName = tabId, NewEntries = entries, ChangedFile = monitor.File };
+                            if (monitor.Context == null)
+                            {
+                                DocumentChanged?.Invoke(this, args);
+                            }
+                            else
+                            {
+                                monitor.Context.Post(x => DocumentChanged?.Invoke(this, args), null);
+                            }
                         }
                     }
                 }
@@ -345,6 +355,8 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics
             public LogEntry Last { get; set; }
 
             public Timer Timer { get; set; }
+
+            public SynchronizationContext Context { get; set; }
         }
 
         private class Configuration

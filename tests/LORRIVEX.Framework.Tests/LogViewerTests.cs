@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using LORRIVEX.Framework.UI.ViewModels.Diagnostics;
@@ -184,17 +183,13 @@ namespace LORRIVEX.Framework.Tests
         }
 
         [Fact]
-        public void ExceptionNamesAreResolvedAndTheExpertModeHashCompared()
+        public void ExceptionNamesAreResolved()
         {
             Assert.True(ExceptionHelper.Instance.AppendExceptionDescription("at x: System.IO.FileNotFoundException: no file", out var text, out var url));
             Assert.StartsWith("System.IO.FileNotFoundException: " + new FileNotFoundException().Message, text);
             Assert.EndsWith("/system.io.filenotfoundexception", url);
             Assert.False(ExceptionHelper.Instance.AppendExceptionDescription("Some.Unknown.ThingException happened", out text, out url));
             Assert.Null(url);
-
-            // As ExpertModeView compares: the MD5 of the typed password in hex, case ignored.
-            _model.ExpertModePassword = Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes("expert"))).ToLowerInvariant();
-            Assert.Equal(_model.ExpertModePassword, Convert.ToHexString(MD5.HashData(Encoding.ASCII.GetBytes("expert"))).Trim().ToLowerInvariant());
         }
 
         private static Exception Thrown()
