@@ -31,10 +31,19 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         /// </summary>
         public event EventHandler SaveFailed;
 
+        /// <summary>
+        /// Gets or sets the current password.
+        /// </summary>
         public string OldPassword { get; set; }
 
+        /// <summary>
+        /// Gets or sets the new password.
+        /// </summary>
         public string NewPassword { get; set; }
 
+        /// <summary>
+        /// Gets or sets the new password repeated.
+        /// </summary>
         public string NewPasswordRepeated { get; set; }
 
         /// <summary>

@@ -101,12 +101,24 @@ namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
         public string Name { get; set; }
 
+        /// <summary>
+        /// Gets or sets a value indicating whether the interface is used.
+        /// </summary>
         public bool Enabled { get; set; }
 
+        /// <summary>
+        /// Gets or sets the host address.
+        /// </summary>
         public string Address { get; set; }
 
+        /// <summary>
+        /// Gets or sets the port.
+        /// </summary>
         public int Port { get; set; }
 
         /// <summary>

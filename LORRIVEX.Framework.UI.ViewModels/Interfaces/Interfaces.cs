@@ -47,12 +47,24 @@ namespace LORRIVEX.Framework.UI.ViewModels.Interfaces
     /// </summary>
     public class FeedbackConfiguration
     {
+        /// <summary>
+        /// Gets or sets the address the feedback goes to.
+        /// </summary>
         public string Recipient { get; set; }
 
+        /// <summary>
+        /// Gets or sets the address the feedback comes from.
+        /// </summary>
         public string Sender { get; set; }
 
+        /// <summary>
+        /// Gets or sets the SMTP host.
+        /// </summary>
         public string SmtpHost { get; set; }
 
+        /// <summary>
+        /// Gets or sets the SMTP port.
+        /// </summary>
         public int SmtpPort { get; set; } = 25;
 
         /// <summary>
@@ -60,8 +72,14 @@ namespace LORRIVEX.Framework.UI.ViewModels.Interfaces
         /// </summary>
         public string PickupDirectory { get; set; }
 
+        /// <summary>
+        /// Gets or sets the privacy statement's address, if any.
+        /// </summary>
         public string PrivacyUrl { get; set; }
 
+        /// <summary>
+        /// Gets or sets the survey's address, if any.
+        /// </summary>
         public string SurveyUrl { get; set; }
     }
 
@@ -75,14 +93,29 @@ namespace LORRIVEX.Framework.UI.ViewModels.Interfaces
         /// </summary>
         event EventHandler<string> FeedbackMessageSent;
 
+        /// <summary>
+        /// Gets the kind of feedback.
+        /// </summary>
         FeedbackType FeedbackType { get; }
 
+        /// <summary>
+        /// Gets where the feedback goes.
+        /// </summary>
         FeedbackConfiguration Configuration { get; }
 
+        /// <summary>
+        /// Gets or sets the screenshot, if any.
+        /// </summary>
         Bitmap Screenshot { get; set; }
 
+        /// <summary>
+        /// Gets or sets the rating, 1 to 5.
+        /// </summary>
         int Rating { get; set; }
 
+        /// <summary>
+        /// Gets or sets the rating's text.
+        /// </summary>
         string RatingText { get; set; }
 
         /// <summary>

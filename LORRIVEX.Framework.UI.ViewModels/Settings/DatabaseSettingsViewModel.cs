@@ -28,12 +28,24 @@ namespace LORRIVEX.Framework.UI.ViewModels.Settings
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Gets or sets the database server.
+        /// </summary>
         public string Server { get; set; }
 
+        /// <summary>
+        /// Gets or sets the port.
+        /// </summary>
         public int Port { get; set; }
 
+        /// <summary>
+        /// Gets or sets the database.
+        /// </summary>
         public string Database { get; set; }
 
+        /// <summary>
+        /// Gets or sets the user name the application connects with.
+        /// </summary>
         public string UserName { get; set; }
 
         /// <summary>

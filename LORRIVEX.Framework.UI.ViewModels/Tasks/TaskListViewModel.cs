@@ -86,8 +86,14 @@ namespace LORRIVEX.Framework.UI.ViewModels.Tasks
     /// </summary>
     public class TaskSettings
     {
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
         public string Name { get; set; }
 
+        /// <summary>
+        /// Gets or sets a value indicating whether the task runs.
+        /// </summary>
         public bool Enabled { get; set; }
 
         /// <summary>

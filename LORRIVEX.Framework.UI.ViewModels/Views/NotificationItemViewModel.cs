@@ -23,10 +23,19 @@ namespace LORRIVEX.Framework.UI.ViewModels.Views
             Image = image;
         }
 
+        /// <summary>
+        /// Gets the text.
+        /// </summary>
         public string Text { get; }
 
+        /// <summary>
+        /// Gets the link, if any.
+        /// </summary>
         public string Link { get; }
 
+        /// <summary>
+        /// Gets the image's path or URI, if any.
+        /// </summary>
         public string Image { get; }
 
         /// <inheritdoc />

@@ -78,14 +78,29 @@ namespace LORRIVEX.Framework.Authorization
         /// </summary>
         public event EventHandler LoggedInUserDetailsChanged;
 
+        /// <summary>
+        /// Gets the applications.
+        /// </summary>
         public IList<Application> Applications => _data.Applications;
 
+        /// <summary>
+        /// Gets the permissions of all applications.
+        /// </summary>
         public IList<PermissionInfo> Permissions => _data.Permissions;
 
+        /// <summary>
+        /// Gets the roles.
+        /// </summary>
         public IList<Role> Roles => _data.Roles;
 
+        /// <summary>
+        /// Gets the users.
+        /// </summary>
         public IList<User> Users => _data.Users;
 
+        /// <summary>
+        /// Gets the external authentication settings.
+        /// </summary>
         public ExternAuthConfiguration ExternAuthConfiguration => _data.ExternAuthConfiguration;
 
         /// <summary>
@@ -259,41 +274,65 @@ namespace LORRIVEX.Framework.Authorization
             return user != null && user.GetPermissionLevel(Permissions, permissionId, accessControl, out _);
         }
 
+        /// <summary>
+        /// Tells whether the actor may handle the user: the user has no role, or a role below the actor's.
+        /// </summary>
         public bool CanHandle(User actor, User user)
         {
             return user.Role == null || (actor?.Role != null && user.Role.IsChildOf(actor.Role));
         }
 
+        /// <summary>
+        /// Tells whether the actor may edit the user: the user is the actor, or the actor has Update on users.
+        /// </summary>
         public bool CanEdit(User actor, User user)
         {
             return actor != null && (user.UserId == actor.UserId || HasAccess(actor, UsersPermissionId, AccessControl.Update));
         }
 
+        /// <summary>
+        /// Tells whether the actor may delete the user: Delete on users, and the user is neither the actor nor the system user.
+        /// </summary>
         public bool CanDelete(User actor, User user)
         {
             return HasAccess(actor, UsersPermissionId, AccessControl.Delete) && user.UserId != actor.UserId && user.UserId != SystemUserId;
         }
 
+        /// <summary>
+        /// Tells whether the actor may create users (Create on users).
+        /// </summary>
         public bool CanCreateUser(User actor)
         {
             return HasAccess(actor, UsersPermissionId, AccessControl.Create);
         }
 
+        /// <summary>
+        /// Tells whether the actor may handle the role: it lies below the actor's role.
+        /// </summary>
         public bool CanHandle(User actor, Role role)
         {
             return actor?.Role != null && role.IsChildOf(actor.Role);
         }
 
+        /// <summary>
+        /// Tells whether the actor may edit roles (Update on roles).
+        /// </summary>
         public bool CanEdit(User actor, Role role)
         {
             return HasAccess(actor, RolesPermissionId, AccessControl.Update);
         }
 
+        /// <summary>
+        /// Tells whether the actor may delete the role: Delete on roles, and it is not the system role.
+        /// </summary>
         public bool CanDelete(User actor, Role role)
         {
             return HasAccess(actor, RolesPermissionId, AccessControl.Delete) && role.RoleId != SystemRoleId;
         }
 
+        /// <summary>
+        /// Tells whether the actor may create roles (Create on roles).
+        /// </summary>
         public bool CanCreateRole(User actor)
         {
             return HasAccess(actor, RolesPermissionId, AccessControl.Create);

@@ -11,8 +11,14 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
     /// </summary>
     public interface IRoleOverviewViewModel
     {
+        /// <summary>
+        /// Raised when another user logs in.
+        /// </summary>
         event EventHandler LoggedInUserChanged;
 
+        /// <summary>
+        /// Raised when the logged-in user's details change.
+        /// </summary>
         event EventHandler LoggedInUserDetailsChanged;
 
         /// <summary>
@@ -20,16 +26,34 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         event EventHandler RolesListChanged;
 
+        /// <summary>
+        /// Gets the roles.
+        /// </summary>
         IList<Role> Roles { get; }
 
+        /// <summary>
+        /// Gets the system role's id.
+        /// </summary>
         int SystemRoleId { get; }
 
+        /// <summary>
+        /// Tells whether the logged-in user may handle the role.
+        /// </summary>
         bool CanBeHandledByCurrentUser(Role role);
 
+        /// <summary>
+        /// Tells whether the logged-in user may edit the role.
+        /// </summary>
         bool CanBeEditedByCurrentUser(Role role);
 
+        /// <summary>
+        /// Tells whether the logged-in user may delete the role.
+        /// </summary>
         bool CanBeDeletedByCurrentUser(Role role);
 
+        /// <summary>
+        /// Tells whether the logged-in user may create roles.
+        /// </summary>
         bool CanCurrentUserCreateRole();
 
         /// <summary>
@@ -52,6 +76,9 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         void DeleteRole(Role role, Role replacement);
 
+        /// <summary>
+        /// Gets the view model of the external authentication settings.
+        /// </summary>
         IExternAuthSettingsViewModel GetExternAuthSettingsViewModel();
     }
 
@@ -91,16 +118,34 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         event EventHandler RoleChanged;
 
+        /// <summary>
+        /// Gets the working copy.
+        /// </summary>
         RoleEdit RoleEdit { get; }
 
+        /// <summary>
+        /// Gets the permissions the logged-in user may grant, in the grid's order.
+        /// </summary>
         IList<PermissionInfo> AvailablePermissions { get; }
 
+        /// <summary>
+        /// Gets the system role's id.
+        /// </summary>
         int SystemRoleId { get; }
 
+        /// <summary>
+        /// Gets the id of the framework's own application.
+        /// </summary>
         int AuthorizationApplicationId { get; }
 
+        /// <summary>
+        /// Validates the working copy; InvalidValue names the property.
+        /// </summary>
         bool Validate(out IList<ValidationError> errors);
 
+        /// <summary>
+        /// Writes the working copy.
+        /// </summary>
         bool Save();
     }
 
@@ -109,8 +154,14 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
     /// </summary>
     public interface ISelectRoleViewModel
     {
+        /// <summary>
+        /// Gets the roles to pick from.
+        /// </summary>
         IList<Role> Roles { get; }
 
+        /// <summary>
+        /// Gets or sets the picked role.
+        /// </summary>
         Role SelectedRole { get; set; }
     }
 
@@ -119,10 +170,19 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
     /// </summary>
     public interface IExternAuthSettingsViewModel
     {
+        /// <summary>
+        /// Gets the working copy of the settings.
+        /// </summary>
         ExternAuthConfiguration Configuration { get; }
 
+        /// <summary>
+        /// Gets the groups the last connection test read.
+        /// </summary>
         IList<DirectoryGroup> Groups { get; }
 
+        /// <summary>
+        /// Gets or sets the group whose distinguished name may be taken.
+        /// </summary>
         DirectoryGroup SelectedGroup { get; set; }
 
         /// <summary>
@@ -130,8 +190,14 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         void TestConnection();
 
+        /// <summary>
+        /// Validates the settings; InvalidValue names the property.
+        /// </summary>
         bool Validate(out IList<ValidationError> errors);
 
+        /// <summary>
+        /// Writes the settings.
+        /// </summary>
         bool Save();
     }
 }

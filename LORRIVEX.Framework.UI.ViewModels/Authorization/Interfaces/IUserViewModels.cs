@@ -41,14 +41,29 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         int SystemUserId { get; }
 
+        /// <summary>
+        /// Tells whether the logged-in user may handle the user.
+        /// </summary>
         bool CanBeHandledByCurrentUser(User user);
 
+        /// <summary>
+        /// Tells whether the logged-in user may edit the user.
+        /// </summary>
         bool CanBeEditedByCurrentUser(User user);
 
+        /// <summary>
+        /// Tells whether the logged-in user may delete the user.
+        /// </summary>
         bool CanBeDeletedByCurrentUser(User user);
 
+        /// <summary>
+        /// Tells whether the logged-in user may create users.
+        /// </summary>
         bool CanCurrentUserCreateUser();
 
+        /// <summary>
+        /// Tells whether the logged-in user may modify users (Update on users).
+        /// </summary>
         bool CanCurrenUserModifyUsers();
 
         /// <summary>
@@ -133,16 +148,34 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces
         /// </summary>
         event EventHandler UserChanged;
 
+        /// <summary>
+        /// Gets the working copy.
+        /// </summary>
         UserEdit UserEdit { get; }
 
+        /// <summary>
+        /// Gets the permissions the logged-in user may grant, in the grid's order.
+        /// </summary>
         IList<PermissionInfo> AvailablePermissions { get; }
 
+        /// <summary>
+        /// Gets the logged-in user.
+        /// </summary>
         User CurrentUser { get; }
 
+        /// <summary>
+        /// Gets the system user's id.
+        /// </summary>
         int SystemUserId { get; }
 
+        /// <summary>
+        /// Gets the id of the framework's own application.
+        /// </summary>
         int AuthorizationApplicationId { get; }
 
+        /// <summary>
+        /// Gets a value indicating whether users log in by card.
+        /// </summary>
         bool AllowCardReaderLogin { get; }
 
         /// <summary>

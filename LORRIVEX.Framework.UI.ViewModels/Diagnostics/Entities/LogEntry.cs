@@ -30,14 +30,29 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.Entities
         /// </summary>
         public static CustomMessageParserDelegate CustomMessageParser { get; set; }
 
+        /// <summary>
+        /// Gets or sets the time of the entry.
+        /// </summary>
         public DateTime Date { get; set; }
 
+        /// <summary>
+        /// Gets or sets the thread that wrote it.
+        /// </summary>
         public string Thread { get; set; }
 
+        /// <summary>
+        /// Gets or sets the level (FATAL, ERROR, WARN, INFO, DEBUG).
+        /// </summary>
         public string Level { get; set; }
 
+        /// <summary>
+        /// Gets or sets the logger that wrote it.
+        /// </summary>
         public string Logger { get; set; }
 
+        /// <summary>
+        /// Gets or sets the message, with its continuation lines.
+        /// </summary>
         public string Message { get; set; }
 
         /// <summary>
@@ -45,6 +60,9 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.Entities
         /// </summary>
         public string OriginalLogFile { get; set; }
 
+        /// <summary>
+        /// Gets or sets what the custom parser made of the message.
+        /// </summary>
         public string ParsedData
         {
             get { return _parsedData; }
@@ -60,6 +78,9 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.Entities
             set { Set(ref _offset, value); }
         }
 
+        /// <summary>
+        /// Gets or sets a value indicating whether the offsets count from this entry.
+        /// </summary>
         public bool IsZeroOffset
         {
             get { return _isZeroOffset; }
@@ -75,6 +96,9 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.Entities
             set { Set(ref _isSelectedInRange, value); }
         }
 
+        /// <summary>
+        /// Gets or sets a value indicating whether the search expression matches the entry.
+        /// </summary>
         public bool RegexpressionIsMatch
         {
             get { return _regexpressionIsMatch; }
@@ -114,12 +138,24 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.Entities
     /// </summary>
     public class LogLocation
     {
+        /// <summary>
+        /// Gets or sets the name shown in the document tree.
+        /// </summary>
         public string Name { get; set; }
 
+        /// <summary>
+        /// Gets or sets the folder; {Temp} stands for the temporary folder.
+        /// </summary>
         public string Folder { get; set; }
 
+        /// <summary>
+        /// Gets or sets the pattern of the files shown.
+        /// </summary>
         public string FilePattern { get; set; } = "*.log";
 
+        /// <summary>
+        /// Gets or sets the pattern type the files are parsed with.
+        /// </summary>
         public string PatternType { get; set; }
     }
 }

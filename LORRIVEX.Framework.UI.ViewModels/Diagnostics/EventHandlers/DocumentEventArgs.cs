@@ -10,6 +10,9 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.EventHandlers
     /// </summary>
     public class AddDocumentEventArgs : EventArgs
     {
+        /// <summary>
+        /// Gets or sets the location.
+        /// </summary>
         public LogLocation Location { get; set; }
 
         /// <summary>
@@ -33,10 +36,19 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics.EventHandlers
     /// </summary>
     public class DocumentChangedEventArgs : EventArgs
     {
+        /// <summary>
+        /// Gets or sets the tab id of the file.
+        /// </summary>
         public string TabName { get; set; }
 
+        /// <summary>
+        /// Gets or sets the appended entries.
+        /// </summary>
         public List<LogEntry> NewEntries { get; set; }
 
+        /// <summary>
+        /// Gets or sets the file, as it was handed to AddSelectedFile.
+        /// </summary>
         public FileInfo ChangedFile { get; set; }
     }
 }

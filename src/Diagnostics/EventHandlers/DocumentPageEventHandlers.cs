@@ -20,6 +20,9 @@ namespace LORRIVEX.Framework.Diagnostics.UI.WPF.EventHandlers
             LogEntries = logEntries;
         }
 
+        /// <summary>
+        /// Gets the entries.
+        /// </summary>
         public List<LogEntry> LogEntries { get; }
     }
 
@@ -34,8 +37,14 @@ namespace LORRIVEX.Framework.Diagnostics.UI.WPF.EventHandlers
             Enable = enable;
         }
 
+        /// <summary>
+        /// Gets the tab id of the page's file.
+        /// </summary>
         public string TabPageIdentifier { get; }
 
+        /// <summary>
+        /// Gets a value indicating whether monitoring is switched on.
+        /// </summary>
         public bool Enable { get; }
     }
 
@@ -49,6 +58,9 @@ namespace LORRIVEX.Framework.Diagnostics.UI.WPF.EventHandlers
             LogEntry = logEntry;
         }
 
+        /// <summary>
+        /// Gets the entry.
+        /// </summary>
         public LogEntry LogEntry { get; }
     }
 }

@@ -25,18 +25,39 @@ namespace LORRIVEX.Framework.Diagnostics.UI.WPF.Helpers
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Gets a value indicating whether the node is a location.
+        /// </summary>
         public bool IsLocation { get; }
 
+        /// <summary>
+        /// Gets the node's id.
+        /// </summary>
         public int Id { get; }
 
+        /// <summary>
+        /// Gets or sets the id of the location node a file node lies under.
+        /// </summary>
         public int ParentId { get; set; }
 
+        /// <summary>
+        /// Gets or sets the name shown.
+        /// </summary>
         public string Name { get; set; }
 
+        /// <summary>
+        /// Gets or sets the file of a file node.
+        /// </summary>
         public FileInfo File { get; set; }
 
+        /// <summary>
+        /// Gets or sets the location of a location node.
+        /// </summary>
         public LogLocation Location { get; set; }
 
+        /// <summary>
+        /// Gets or sets the file's size as shown, e.g. 1.5 KB.
+        /// </summary>
         public string FileSize
         {
             get
