@@ -36,7 +36,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
             copy.PropertyChanged += (s, e) => RoleChanged?.Invoke(this, EventArgs.Empty);
 
             // The permissions the logged-in user may grant; both lists keep the same order.
-            AvailablePermissions = service.Permissions.Where(x => service.HasAccess(service.CurrentUser, x.UniquePermissionId, AccessControl.Grant)).ToList();
+            AvailablePermissions = service.GrantablePermissions(service.CurrentUser);
             RoleEdit = new RoleEdit
             {
                 Role = copy,

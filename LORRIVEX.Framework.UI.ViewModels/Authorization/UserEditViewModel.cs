@@ -34,7 +34,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
             var copy = _isNew ? new User { UserId = service.Users.Max(x => x.UserId) + 1 } : service.Copy(user);
 
             // The permissions the logged-in user may grant; both lists keep the same order.
-            AvailablePermissions = service.Permissions.Where(x => service.HasAccess(current, x.UniquePermissionId, AccessControl.Grant)).ToList();
+            AvailablePermissions = service.GrantablePermissions(current);
             UserEdit = new UserEdit
             {
                 User = copy,

@@ -275,6 +275,14 @@ namespace LORRIVEX.Framework.Authorization
         }
 
         /// <summary>
+        /// Gets the permissions the actor may grant, in their stored order.
+        /// </summary>
+        public IList<PermissionInfo> GrantablePermissions(User actor)
+        {
+            return Permissions.Where(x => HasAccess(actor, x.UniquePermissionId, AccessControl.Grant)).ToList();
+        }
+
+        /// <summary>
         /// Tells whether the actor may handle the user: the user has no role, or a role below the actor's.
         /// </summary>
         public bool CanHandle(User actor, User user)
