@@ -52,7 +52,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         public bool Login()
         {
             var user = _service.Authenticate(UserName, Password);
-            var localUser = _service.Users.Any(x => string.Equals(x.UserName, UserName, StringComparison.OrdinalIgnoreCase) && x.PasswordHash != null);
+            var localUser = _service.FindUser(UserName)?.PasswordHash != null;
             if (user == null && !localUser && _directory != null && _service.ExternAuthConfiguration.Enabled && !string.IsNullOrEmpty(UserName))
             {
                 user = _service.AuthenticateExternal(_directory, UserName, Password);

@@ -1,7 +1,5 @@
 namespace LORRIVEX.Framework.UI.ViewModels.Authorization
 {
-    using System;
-    using System.Linq;
     using LORRIVEX.Framework.Authorization;
     using LORRIVEX.Framework.Resources;
     using LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces;
@@ -39,7 +37,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         public bool Login()
         {
             var confirming = _service.Authenticate(UserName, Password);
-            var requesting = _service.Users.FirstOrDefault(x => string.Equals(x.UserName, RequestingUserName, StringComparison.OrdinalIgnoreCase));
+            var requesting = _service.FindUser(RequestingUserName);
             if (confirming == null || requesting == null || !_service.CanEdit(confirming, requesting) || !_service.CanHandle(confirming, requesting))
             {
                 MessageServiceHelper.ShowMessage(LocalizableStrings.authorization_erroruserorpasswordinvalid, MessageType.Error);

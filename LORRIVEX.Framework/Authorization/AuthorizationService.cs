@@ -121,11 +121,19 @@ namespace LORRIVEX.Framework.Authorization
         }
 
         /// <summary>
+        /// Gives the user with this name (case ignored), or null.
+        /// </summary>
+        public User FindUser(string userName)
+        {
+            return Users.FirstOrDefault(x => string.Equals(x.UserName, userName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
         /// Gives the user with this name and password, or null.
         /// </summary>
         public User Authenticate(string userName, string password)
         {
-            var user = Users.FirstOrDefault(x => string.Equals(x.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            var user = FindUser(userName);
             return user != null && VerifyPassword(user, password) ? user : null;
         }
 
@@ -143,7 +151,7 @@ namespace LORRIVEX.Framework.Authorization
                 return null;
             }
 
-            var user = Users.FirstOrDefault(x => string.Equals(x.UserName, userName, StringComparison.OrdinalIgnoreCase))
+            var user = FindUser(userName)
                 ?? new User { UserId = Users.Max(x => x.UserId) + 1, UserName = userName, DisplayName = userName };
             user.Role = role;
             SaveUser(user);
