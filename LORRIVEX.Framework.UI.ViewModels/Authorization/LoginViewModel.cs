@@ -7,6 +7,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
     using LORRIVEX.Framework.Resources;
     using LORRIVEX.Framework.UI.ViewModels.Authorization.Interfaces;
     using LORRIVEX.Framework.UI.ViewModels.Helpers;
+    using LORRIVEX.Logging;
 
     /// <summary>
     /// Logs a user in by name and password, through the directory, or by card.
@@ -55,7 +56,16 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
             var localUser = _service.FindUser(UserName)?.PasswordHash != null;
             if (user == null && !localUser && _directory != null && _service.ExternAuthConfiguration.Enabled && !string.IsNullOrEmpty(UserName))
             {
-                user = _service.AuthenticateExternal(_directory, UserName, Password);
+                try
+                {
+                    user = _service.AuthenticateExternal(_directory, UserName, Password);
+                }
+                catch (Exception exception)
+                {
+                    ApplicationLogger.LogError(string.Empty, exception);
+                    MessageServiceHelper.ShowMessage(LocalizableStrings.authorization_connectionfailed, MessageType.Error, exception);
+                    return false;
+                }
             }
 
             if (user == null)

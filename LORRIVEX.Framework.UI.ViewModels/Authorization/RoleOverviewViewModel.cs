@@ -76,7 +76,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         /// <inheritdoc />
         public IList<Role> GetOtherRoles(Role role)
         {
-            return _service.Roles.Where(x => x.RoleId != role.RoleId && !x.IsChildOf(role)).ToList();
+            return _service.Roles.Where(x => x.RoleId != role.RoleId && x.RoleId != SystemRoleId && !x.IsChildOf(role)).ToList();
         }
 
         /// <inheritdoc />

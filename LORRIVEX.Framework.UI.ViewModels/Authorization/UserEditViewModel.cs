@@ -18,6 +18,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         private readonly AuthorizationService _service;
         private readonly ICardReader _cardReader;
         private readonly bool _isNew;
+        private readonly int _originalUserId;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="UserEditViewModel"/> class.
@@ -32,6 +33,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
             _isNew = user == null;
             var current = service.CurrentUser;
             var copy = _isNew ? new User { UserId = service.Users.Max(x => x.UserId) + 1 } : service.Copy(user);
+            _originalUserId = copy.UserId;
 
             // The permissions the logged-in user may grant; both lists keep the same order.
             AvailablePermissions = service.GrantablePermissions(current);
@@ -69,7 +71,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
         public bool Validate(out IList<ValidationError> errors)
         {
             var user = UserEdit.User;
-            var others = _service.Users.Where(x => _isNew || x.UserId != user.UserId).ToList();
+            var others = _service.Users.Where(x => x.UserId != _originalUserId).ToList();
             errors = new List<ValidationError>();
             if (string.IsNullOrWhiteSpace(user.UserName))
             {
@@ -132,7 +134,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Authorization
                     _service.SetPassword(UserEdit.User, UserEdit.Password);
                 }
 
-                _service.SaveUser(UserEdit.User);
+                _service.SaveUser(UserEdit.User, _originalUserId);
                 return true;
             }
             catch (Exception exception)

@@ -192,13 +192,14 @@ namespace LORRIVEX.Framework.Authorization
         }
 
         /// <summary>
-        /// Adds or replaces a user (by id) and writes the file.
+        /// Adds or replaces a user (by its original id, if it had another) and writes the file.
         /// </summary>
-        public void SaveUser(User user)
+        public void SaveUser(User user, int? originalUserId = null)
         {
-            Replace(Users, user, x => x.UserId == user.UserId);
+            var userId = originalUserId ?? user.UserId;
+            Replace(Users, user, x => x.UserId == userId);
             user.Role = Roles.FirstOrDefault(x => x.RoleId == user.RoleId);
-            if (CurrentUser != null && CurrentUser.UserId == user.UserId)
+            if (CurrentUser != null && CurrentUser.UserId == userId)
             {
                 _currentUser = user;
                 LoggedInUserDetailsChanged?.Invoke(this, EventArgs.Empty);

@@ -13,8 +13,8 @@ namespace LORRIVEX.Framework.Authorization
         IList<DirectoryGroup> GetGroups(string domain);
 
         /// <summary>
-        /// Authenticates a user of a domain and gives the distinguished names of its groups, or
-        /// null when name or password are wrong.
+        /// Authenticates a user of a domain and gives the names of its groups, or null when name
+        /// or password are wrong; throws when the domain cannot be reached.
         /// </summary>
         IList<string> Authenticate(string domain, string userName, string password);
     }

@@ -19,7 +19,7 @@ namespace LORRIVEX.Framework.Resources
 
         public static string authorization_roledeletecommit => "Do you really want to delete the role? Its users are moved to another role.";
 
-        public static string authorization_rolecannotmovetosystemrole => "There is no other role to move the users of this role to.";
+        public static string authorization_rolecannotmovetosystemrole => "The users of this role cannot be moved to the system role, and there is no other role to move them to.";
 
         public static string authorization_rolecannotdeletesystemrole => "The system role cannot be deleted.";
 

@@ -47,7 +47,7 @@ namespace LORRIVEX.Framework.Tests
         }
 
         [Fact]
-        public void ChildRolesAreCappedByTheirParentAndKnowTheirAncestors()
+        public void ChildRolesAreCappedWhereTheirParentHoldsThePermissionAndKnowTheirAncestors()
         {
             var service = _support.NewAuthorization();
             var system = service.Roles[0];
@@ -59,6 +59,8 @@ namespace LORRIVEX.Framework.Tests
             Assert.Equal(AccessControl.Read, child.GetPermissionLevel(service.Permissions, AuthorizationService.RolesPermissionId));
             Assert.True(child.HasPermission(service.Permissions[1]));
             Assert.False(child.HasPermission(service.Permissions[0]));
+            child.SetPermissionLevel(service.Permissions, AuthorizationService.UsersPermissionId, AccessControl.Delete, true);
+            Assert.Equal(AccessControl.Delete, child.GetPermissionLevel(service.Permissions, AuthorizationService.UsersPermissionId));
             Assert.Equal(AccessControl.None, child.GetPermissionLevel(service.Permissions.Take(1).ToList(), AuthorizationService.RolesPermissionId));
             Assert.Equal((0, 2), (system.Level, child.Level));
             Assert.True(child.IsChildOf(system));

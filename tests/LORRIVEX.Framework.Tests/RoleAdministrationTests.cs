@@ -57,8 +57,8 @@ namespace LORRIVEX.Framework.Tests
             staff = _overview.Roles.Single(x => x.RoleName == "Staff");
             Assert.True(_overview.CanBeDeletedByCurrentUser(staff));
             var others = _overview.GetOtherRoles(staff);
-            Assert.Equal(new[] { "System", "Other" }, others.Select(x => x.RoleName));
-            var select = new SelectRoleViewModel(others) { SelectedRole = others[1] };
+            Assert.Equal(new[] { "Other" }, others.Select(x => x.RoleName));
+            var select = new SelectRoleViewModel(others) { SelectedRole = others[0] };
             _overview.DeleteRole(staff, select.SelectedRole);
             _overview.RefreshRoles();
 
@@ -124,6 +124,10 @@ namespace LORRIVEX.Framework.Tests
             Assert.Equal("Operators", _service.CurrentUser.Role.RoleName);
             Assert.Null(_service.CurrentUser.PasswordHash);
             Assert.Equal(2, _support.Messages.Count);
+
+            _service.ExternAuthConfiguration.Domain = "other.local";
+            Assert.False(login.Login());
+            Assert.Equal(LocalizableStrings.authorization_connectionfailed, _support.Messages.Last());
         }
 
         [Fact]

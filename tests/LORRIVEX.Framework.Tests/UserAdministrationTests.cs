@@ -54,9 +54,14 @@ namespace LORRIVEX.Framework.Tests
             Assert.True(_overview.CanBeEditedByCurrentUser(anna) && _overview.CanBeHandledByCurrentUser(anna));
             var edit = _overview.GetUserEditViewModel(anna);
             edit.UserEdit.User.DisplayName = "Anna B.";
+            edit.UserEdit.User.UserId = AuthorizationService.SystemUserId;
+            Assert.False(edit.Validate(out var errors));
+            Assert.Equal(new[] { "UserId" }, Names(errors));
+            edit.UserEdit.User.UserId = 10;
             Assert.Equal("Anna", _service.Users.Single(x => x.UserId == anna.UserId).DisplayName);
             Assert.True(edit.Save());
-            Assert.Equal("Anna B.", _overview.Users.Single(x => x.UserId == anna.UserId).DisplayName);
+            anna = _overview.Users.Single(x => x.UserName == "anna");
+            Assert.Equal((10, "Anna B."), (anna.UserId, anna.DisplayName));
 
             Assert.True(_overview.CanBeDeletedByCurrentUser(anna));
             _overview.DeleteUser(anna);

@@ -6,7 +6,8 @@ namespace LORRIVEX.Framework.Authorization.Entities
     using System.Text.Json.Serialization;
 
     /// <summary>
-    /// A role: its flags on each permission, never more than its parent role's.
+    /// A role: its flags on each permission, never more than its parent role's where the parent
+    /// holds that permission.
     /// </summary>
     public class Role : INotifyPropertyChanged
     {
@@ -75,7 +76,8 @@ namespace LORRIVEX.Framework.Authorization.Entities
         }
 
         /// <summary>
-        /// Gets the role's flags on an available permission, capped by its parent's.
+        /// Gets the role's flags on an available permission, capped by its parent's where the parent
+        /// holds that permission.
         /// </summary>
         public AccessControl GetPermissionLevel(IList<PermissionInfo> available, int permissionId)
         {
@@ -124,7 +126,8 @@ namespace LORRIVEX.Framework.Authorization.Entities
         private AccessControl Flags(int permissionId)
         {
             Permissions.TryGetValue(permissionId, out var flags);
-            return ParentRole == null ? flags : flags & ParentRole.Flags(permissionId);
+            var parentFlags = ParentRole == null ? AccessControl.None : ParentRole.Flags(permissionId);
+            return parentFlags == AccessControl.None ? flags : flags & parentFlags;
         }
     }
 }
