@@ -39,16 +39,21 @@ namespace DevExpress.Xpf.Editors.Validation
 
 namespace DevExpress.Xpf.Editors.Helpers
 {
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Windows.Documents;
+    using System.Windows.Media;
     using DevExpress.Xpf.Editors.Validation;
 
     /// <summary>
-    /// Sets the validation error of any element; the error's content becomes its tool tip.
+    /// Sets the validation error of any element; the error's content becomes its tool tip and a
+    /// red border marks the element until the error is cleared.
     /// </summary>
     public static class BaseEditHelper
     {
         public static readonly DependencyProperty ValidationErrorProperty =
             DependencyProperty.RegisterAttached("ValidationError", typeof(BaseValidationError), typeof(BaseEditHelper),
-                new PropertyMetadata(null, (d, e) => (d as FrameworkElement)?.SetValue(FrameworkElement.ToolTipProperty, (e.NewValue as BaseValidationError)?.ErrorContent)));
+                new PropertyMetadata(null, OnValidationErrorChanged));
 
         public static void SetValidationError(DependencyObject element, BaseValidationError error)
         {
@@ -58,6 +63,39 @@ namespace DevExpress.Xpf.Editors.Helpers
         public static BaseValidationError GetValidationError(DependencyObject element)
         {
             return (BaseValidationError)element.GetValue(ValidationErrorProperty);
+        }
+
+        private static void OnValidationErrorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var element = d as FrameworkElement;
+            var layer = element == null ? null : AdornerLayer.GetAdornerLayer(element);
+            element?.SetValue(FrameworkElement.ToolTipProperty, (e.NewValue as BaseValidationError)?.ErrorContent);
+            foreach (var adorner in layer?.GetAdorners(element)?.OfType<ErrorBorder>().ToList() ?? new List<ErrorBorder>())
+            {
+                layer.Remove(adorner);
+            }
+
+            if (layer != null && e.NewValue != null)
+            {
+                layer.Add(new ErrorBorder(element));
+            }
+        }
+
+        /// <summary>
+        /// The red border around an element with an error.
+        /// </summary>
+        private class ErrorBorder : Adorner
+        {
+            public ErrorBorder(UIElement element)
+                : base(element)
+            {
+                IsHitTestVisible = false;
+            }
+
+            protected override void OnRender(DrawingContext drawingContext)
+            {
+                drawingContext.DrawRectangle(null, new Pen(Brushes.Red, 1), new Rect(AdornedElement.RenderSize));
+            }
         }
     }
 }

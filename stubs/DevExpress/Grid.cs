@@ -237,7 +237,11 @@ namespace DevExpress.Xpf.Grid
             {
                 var check = new CheckBox { IsChecked = Owner.GetUnboundValue(this, dataItem) as bool?, IsEnabled = !IsReadOnly };
                 check.PreviewMouseLeftButtonDown += (s, e) => e.Handled = !Owner.CanEdit(this, dataItem);
-                check.Click += (s, e) => Owner.SetUnboundValue(this, dataItem, check.IsChecked == true);
+                check.Click += (s, e) =>
+                {
+                    Owner.SetUnboundValue(this, dataItem, check.IsChecked == true);
+                    Owner.RefreshRow(Owner.DataGrid.Items.IndexOf(dataItem));
+                };
                 editor.Content = check;
             }
             else
@@ -404,7 +408,6 @@ namespace DevExpress.Xpf.Grid
             "ItemsSource", typeof(IEnumerable), typeof(GridControl), new PropertyMetadata(null, OnItemsSourcePropertyChanged));
 
         private TableView _view;
-        private IDisposable _deferredRefresh;
 
         public GridControl()
         {
@@ -429,7 +432,26 @@ namespace DevExpress.Xpf.Grid
             {
                 View.RaiseFocusedRowChanged(e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null, DataGrid.SelectedItem);
             };
-            DataGrid.PreviewMouseDown += (s, e) => View.RaiseEvent(new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, e.ChangedButton) { RoutedEvent = MouseDownEvent, Source = e.OriginalSource });
+            DataGrid.PreviewMouseDown += (s, e) =>
+            {
+                // A right click focuses the row under the mouse unless it is selected already.
+                var row = GetRow(View.CalcHitInfo(e.OriginalSource as DependencyObject).RowHandle);
+                if (e.ChangedButton == MouseButton.Right && row != null && !DataGrid.SelectedItems.Contains(row))
+                {
+                    DataGrid.SelectedItem = row;
+                }
+
+                View.RaiseEvent(new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, e.ChangedButton) { RoutedEvent = MouseDownEvent, Source = e.OriginalSource });
+            };
+            DataGrid.PreviewKeyDown += (s, e) =>
+            {
+                // Enter and Delete neither move nor delete rows: they reach the grid's KeyDown.
+                if (e.Key == Key.Enter || e.Key == Key.Delete)
+                {
+                    e.Handled = true;
+                    RaiseEvent(new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, e.Key) { RoutedEvent = KeyDownEvent });
+                }
+            };
         }
 
         public event GridColumnDataEventHandler CustomUnboundColumnData;
@@ -553,16 +575,16 @@ namespace DevExpress.Xpf.Grid
             RefreshData();
         }
 
+        /// <summary>
+        /// Starts a batch of changes; rows stay readable until EndDataUpdate refreshes them once.
+        /// </summary>
         public void BeginDataUpdate()
         {
-            _deferredRefresh = CollectionView?.DeferRefresh();
         }
 
         public void EndDataUpdate()
         {
-            _deferredRefresh?.Dispose();
-            _deferredRefresh = null;
-            OnPropertyChanged("VisibleRowCount");
+            RefreshData();
         }
 
         internal object GetUnboundValue(GridColumn column, object dataItem)

@@ -50,7 +50,7 @@ namespace DevExpress.Xpf.PropertyGrid
                 _grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 var label = new TextBlock { Text = property.Name, Margin = new Thickness(2) };
                 var box = new TextBox { IsReadOnly = !property.CanWrite, Margin = new Thickness(2) };
-                box.SetBinding(TextBox.TextProperty, new Binding(property.Name) { Source = SelectedObject, Mode = property.CanWrite ? BindingMode.TwoWay : BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.Explicit });
+                box.SetBinding(TextBox.TextProperty, new Binding(property.Name) { Source = SelectedObject, Mode = property.CanWrite ? BindingMode.TwoWay : BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                 System.Windows.Controls.Grid.SetRow(label, _grid.RowDefinitions.Count - 1);
                 System.Windows.Controls.Grid.SetRow(box, _grid.RowDefinitions.Count - 1);
                 System.Windows.Controls.Grid.SetColumn(box, 1);
