@@ -234,7 +234,8 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics
             using (var stream = new FileStream(monitor.File.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 stream.Position = monitor.Position;
-                text = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
+                // The byte order mark stays in the text, so that the position counts its bytes.
+                text = new StreamReader(stream, new UTF8Encoding(false), false).ReadToEnd();
             }
 
             var end = text.LastIndexOf('\n');
@@ -244,7 +245,7 @@ namespace LORRIVEX.Framework.UI.ViewModels.Diagnostics
             }
 
             monitor.Position += Encoding.UTF8.GetByteCount(text.Substring(0, end + 1));
-            foreach (var line in text.Substring(0, end).Split('\n').Select(x => x.TrimEnd('\r')))
+            foreach (var line in text.Substring(0, end).TrimStart('\uFEFF').Split('\n').Select(x => x.TrimEnd('\r')))
             {
                 var match = monitor.Regex.Match(line);
                 if (match.Success)

@@ -164,7 +164,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
                         }
                         else
                         {
-                            item.Value.AddToDataSource(e.NewEntries, true);
+                            item.Value.AddToDataSource(e.NewEntries, false);
                         }
 
                         // Dar formato a la pestaña si tiene mensaje de error, advertencia o critico
@@ -548,14 +548,14 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
 
             // incluir temporales, zip y send
             if (MessageHandlerHelper.ShowMessage(Framework.Resources.LocalizableStrings.diagnostics_savetopackagemessage,
-                UI.ViewModels.Helpers.MessageType.Information, null) == UI.ViewModels.Helpers.MessageResult.No)
+                UI.ViewModels.Helpers.MessageType.YesNo, null) == UI.ViewModels.Helpers.MessageResult.No)
             {
                 // Answering No leaves temporary files out of the package.
                 includeTemporalFiles = false;
             }
 
             if (MessageHandlerHelper.ShowMessage(Framework.Resources.LocalizableStrings.diagnostics_zipandsendmessage,
-              UI.ViewModels.Helpers.MessageType.Information, null) == UI.ViewModels.Helpers.MessageResult.No)
+              UI.ViewModels.Helpers.MessageType.YesNo, null) == UI.ViewModels.Helpers.MessageResult.No)
             {
                 incluidFileToSend = true;
             }

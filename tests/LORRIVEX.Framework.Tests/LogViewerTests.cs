@@ -70,8 +70,10 @@ namespace LORRIVEX.Framework.Tests
         }
 
         [Fact]
-        public void MonitoringRaisesTheAppendedEntries()
+        public void MonitoringRaisesTheAppendedEntriesOfAFileThatStartsWithAByteOrderMark()
         {
+            Directory.CreateDirectory(_support.PathOf("Logs"));
+            File.WriteAllBytes(ApplicationLogger.LogFile, Encoding.UTF8.GetPreamble());
             ApplicationLogger.LogError("before", null);
             _model.SelectedCollection = "Application";
             var file = _added[1].File;
@@ -92,7 +94,7 @@ namespace LORRIVEX.Framework.Tests
             Assert.Equal("tab", changes[0].TabName);
             Assert.Same(file, changes[0].ChangedFile);
             Assert.Equal(new[] { "after" }, changes[0].NewEntries.Select(x => x.Message));
-            Assert.Equal(2, _model.SelectedFiles["tab"].Count);
+            Assert.Equal(new[] { "before", "after" }, _model.SelectedFiles["tab"].Select(x => x.Message));
         }
 
         [Fact]
