@@ -98,28 +98,49 @@ namespace LORRIVEX.Framework.UI.ViewModels.CommunicationInterfaces
     /// </summary>
     public class CommunicationConfiguration : INotifyPropertyChanged
     {
+        private string _name;
+        private bool _enabled;
+        private string _address;
+        private int _port;
+
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Gets or sets the name.
         /// </summary>
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name))); }
+        }
 
         /// <summary>
         /// Gets or sets a value indicating whether the interface is used.
         /// </summary>
-        public bool Enabled { get; set; }
+        public bool Enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Enabled))); }
+        }
 
         /// <summary>
         /// Gets or sets the host address.
         /// </summary>
-        public string Address { get; set; }
+        public string Address
+        {
+            get { return _address; }
+            set { _address = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Address))); }
+        }
 
         /// <summary>
         /// Gets or sets the port.
         /// </summary>
-        public int Port { get; set; }
+        public int Port
+        {
+            get { return _port; }
+            set { _port = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Port))); }
+        }
 
         /// <summary>
         /// Tells whether the other configuration has the same values.

@@ -103,14 +103,12 @@ namespace LORRIVEX.Framework.UI.ViewModels.Licencing
         /// <inheritdoc />
         public void ActivateLicence(string activationCode)
         {
-            if (_server.Activate(BaseLicenceKey, HardwareId, activationCode))
-            {
-                ReloadLicence();
-            }
-            else
+            if (!_server.Activate(BaseLicenceKey, HardwareId, activationCode))
             {
                 ShowError(LocalizableStrings.licencing_activationrefused);
             }
+
+            ReloadLicence();
         }
 
         /// <inheritdoc />

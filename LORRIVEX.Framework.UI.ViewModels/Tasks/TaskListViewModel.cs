@@ -84,21 +84,40 @@ namespace LORRIVEX.Framework.UI.ViewModels.Tasks
     /// <summary>
     /// The settings of a task.
     /// </summary>
-    public class TaskSettings
+    public class TaskSettings : INotifyPropertyChanged
     {
+        private string _name;
+        private bool _enabled;
+        private int _interval;
+
+        /// <inheritdoc />
+        public event PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// Gets or sets the name.
         /// </summary>
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name))); }
+        }
 
         /// <summary>
         /// Gets or sets a value indicating whether the task runs.
         /// </summary>
-        public bool Enabled { get; set; }
+        public bool Enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Enabled))); }
+        }
 
         /// <summary>
         /// Gets or sets the interval in seconds.
         /// </summary>
-        public int Interval { get; set; }
+        public int Interval
+        {
+            get { return _interval; }
+            set { _interval = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Interval))); }
+        }
     }
 }

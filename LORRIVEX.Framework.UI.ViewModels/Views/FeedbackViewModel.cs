@@ -95,7 +95,8 @@ namespace LORRIVEX.Framework.UI.ViewModels.Views
                     mail.ReplyToList.Add(Email);
                 }
 
-                if (IncludeScreenshot && Screenshot != null)
+                // FeedbackView shows the screenshot for every type but General.
+                if (IncludeScreenshot && Screenshot != null && FeedbackType != FeedbackType.General)
                 {
                     var png = new MemoryStream();
                     Screenshot.Save(png, ImageFormat.Png);

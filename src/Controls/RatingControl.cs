@@ -29,7 +29,11 @@ namespace LORRIVEX.Framework.UI.WPF.Controls
             {
                 var rating = i;
                 var star = new ToggleButton { Content = "\u2605", Width = 22 };
-                star.Click += (s, e) => Rating = rating;
+                star.Click += (s, e) =>
+                {
+                    Rating = rating;
+                    Update();
+                };
                 _panel.Children.Add(star);
             }
 

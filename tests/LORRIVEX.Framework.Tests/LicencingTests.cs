@@ -55,13 +55,13 @@ namespace LORRIVEX.Framework.Tests
         }
 
         [Fact]
-        public void ActivationIsRefused()
+        public void ActivationIsRefusedAndReturnsToTheOverview()
         {
             _model.CurrentViewContext = ViewContext.Activate;
             _model.ActivateLicence("ACTIVATION-CODE");
 
             Assert.Equal(LocalizableStrings.licencing_activationrefused, Assert.Single(_messages).Message);
-            Assert.Equal(new[] { ViewContext.Activate }, _pages);
+            Assert.Equal(new[] { ViewContext.Activate, ViewContext.Overview }, _pages);
             Assert.Equal((0, 0, LocalizableStrings.licencing_notlicensed), (_model.StatusValue, _model.StatusMaxValue, _model.StatusMessage));
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using LORRIVEX.Framework.Resources;
@@ -70,8 +71,12 @@ namespace LORRIVEX.Framework.Tests
             Assert.Equal(4000, model.Configurations[0].Port);
             Assert.False(model.IsModified);
 
+            var changes = new List<string>();
+            model.SelectedConfiguration.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            model.SelectedConfiguration.Name = "Scanner 2";
             model.SelectedConfiguration.Port = 4002;
             model.Save(model.SelectedConfiguration);
+            Assert.Equal(new[] { "Name", "Port" }, changes);
             model.Configurations[1].Enabled = true;
             Assert.True(model.IsModified);
             Assert.Equal(4002, new CommunicationConfigurationListViewModel(_support.PathOf("interfaces.json")).Configurations[0].Port);
@@ -96,9 +101,13 @@ namespace LORRIVEX.Framework.Tests
             Assert.Null(model.EditedTask);
             Assert.Equal(60, model.Tasks[0].Interval);
 
+            var changes = new List<string>();
+            model.Tasks[0].PropertyChanged += (s, e) => changes.Add(e.PropertyName);
             model.Edit();
+            model.EditedTask.Name = "Nightly cleanup";
             model.EditedTask.Interval = 300;
             await model.SaveAsync();
+            Assert.Contains("Name", changes);
             Assert.Null(model.EditedTask);
             Assert.Equal(300, model.Tasks[0].Interval);
             Assert.Equal(300, new TaskListViewModel(_support.PathOf("tasks.json")).Tasks[0].Interval);
