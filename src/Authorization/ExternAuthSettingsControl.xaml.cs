@@ -149,6 +149,7 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
             catch (Exception exception)
             {
                 ApplicationLogger.LogError("", exception);
+                inputValid = false;
             }
 
             return inputValid;

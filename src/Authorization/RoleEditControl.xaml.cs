@@ -173,6 +173,7 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
             catch (Exception e)
             {
                 ApplicationLogger.LogError("", e);
+                result = false;
             }
 
             return result;

@@ -116,7 +116,7 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
                 var focusedRow = uiRolesGrid.GetFocusedRow() as Role;
                 if (focusedRow != null)
                 {
-                    if (Model.CanBeEditedByCurrentUser(focusedRow))
+                    if (Model.CanBeEditedByCurrentUser(focusedRow) && Model.CanBeHandledByCurrentUser(focusedRow))
                     {
                         var window = new RoleEditView(Model.GetRoleEditViewModel(focusedRow));
                         window.Owner = this.FindParentWindow();
@@ -170,7 +170,7 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
                     // with delete rights can remove it.
                     if (focusedRow.RoleId != Model.SystemRoleId)
                     {
-                        if (Model.CanBeDeletedByCurrentUser(focusedRow))
+                        if (Model.CanBeDeletedByCurrentUser(focusedRow) && Model.CanBeHandledByCurrentUser(focusedRow))
                         {
                             var otherRoles = Model.GetOtherRoles(focusedRow);
                             // Users of the deleted role must be moved somewhere. With no other

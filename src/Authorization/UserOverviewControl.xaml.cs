@@ -140,9 +140,9 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
             UserEditView currentView;
             try
             {
-                // Enter and double-click reach this without the Edit button, so the edit right is
-                // checked here.
-                if (u != null && this.Model.CanBeEditedByCurrentUser(u))
+                // Enter and double-click reach this without the Edit button, so the edit and
+                // handle rights are checked here.
+                if (u != null && this.Model.CanBeEditedByCurrentUser(u) && (u.UserId == this.Model.CurrentUser.UserId || this.Model.CanBeHandledByCurrentUser(u)))
                 {
                     currentView = new UserEditView(this.Model.GetUserEditViewModel(u));
                     currentView.Owner = this.FindParentWindow();
@@ -172,9 +172,9 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
                     // instead.
                     if (u.UserId != this.Model.SystemUserId)
                     {
-                        // The right is checked first, so the confirmation only appears when the
+                        // The rights are checked first, so the confirmation only appears when the
                         // delete is allowed.
-                        if (this.Model.CanBeDeletedByCurrentUser(u) && MessageHandlerHelper.ShowMessage(LocalizableStrings.authorization_userdeletecommit, MessageType.YesNo) == MessageResult.Yes)
+                        if (this.Model.CanBeDeletedByCurrentUser(u) && this.Model.CanBeHandledByCurrentUser(u) && MessageHandlerHelper.ShowMessage(LocalizableStrings.authorization_userdeletecommit, MessageType.YesNo) == MessageResult.Yes)
                         {
                             this.Model.DeleteUser(u);
                             // The list is reloaded so the deleted row disappears.

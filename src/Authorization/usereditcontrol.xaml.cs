@@ -259,6 +259,7 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
          catch (Exception ex)
          {
             ApplicationLogger.LogError("", ex);
+            inputValid = false;
          }
 
          return inputValid;
@@ -402,10 +403,9 @@ namespace LORRIVEX.Framework.UI.WPF.Authorization
          TableViewHitInfo hitInfo = this.uiPermissionsGridView.CalcHitInfo(e.OriginalSource as DependencyObject);
          // Only right-clicks on a flag cell of a data row reset a permission. Int32.MinValue marks
          // a hit outside any row.
-         if ((hitInfo.RowHandle != Int32.MinValue && hitInfo.Column != null && hitInfo.Column.Tag != null) && e.RightButton == MouseButtonState.Pressed)
+         if ((hitInfo.RowHandle != Int32.MinValue && hitInfo.Column != null && hitInfo.Column.Tag != null) && e.RightButton == MouseButtonState.Pressed && uiPermissionsGrid.GetRow(hitInfo.RowHandle) is PermissionInfo permission)
          {
             //restliche Permissions löschen
-             PermissionInfo permission = uiPermissionsGrid.GetFocusedRow() as PermissionInfo; 
              AccessControl ac = ((AccessControl)Enum.Parse(typeof(AccessControl), hitInfo.Column.Tag.ToString()));
              // Resets the explicit setting for this flag, as the hint below the grid tells the
              // user. The tint is then reapplied from the new grant state.
