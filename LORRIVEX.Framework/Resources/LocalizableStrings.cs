@@ -103,7 +103,7 @@ namespace LORRIVEX.Framework.Resources
 
         public static string diagnostics_savetopackagemessage => "Include the temporary files in the package?";
 
-        public static string diagnostics_zipandsendmessage => "Save the package to a folder (Yes) or send it by mail (No)?";
+        public static string diagnostics_zipandsendmessage => "Send the package by mail (Yes) or save it to a folder (No)?";
 
         public static string diagnostics_zipandsenderror => "The package could not be sent. The folder with the package is opened instead.";
 

@@ -613,6 +613,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
                     }
 
                     uiGrid.RefreshData();
+                    UpdateStatistics();
                     if (uiGrid.VisibleRowCount > 0)
                     {
                         this.uiGrid.SelectItem(-1);
@@ -976,7 +977,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
                             {
                                 // Message is tested first. ParsedData is tried only when a custom
                                 // parser is set and the parsed text is not empty.
-                                if (regex.IsMatch(entry.Message))
+                                if (entry.Message != null && regex.IsMatch(entry.Message))
                                 {
                                     entry.RegexpressionIsMatch = true;
                                 }

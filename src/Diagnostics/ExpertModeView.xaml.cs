@@ -89,6 +89,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
                 ApplicationLogger.LogError(string.Empty, ex);
             }
 
+            md5Hasher.Dispose();
             return sBuilder.ToString();
         }
 

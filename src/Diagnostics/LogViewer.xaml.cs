@@ -169,23 +169,11 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
 
                         // Dar formato a la pestaña si tiene mensaje de error, advertencia o critico
                         if (item.Value.CriticalErrors > 0)
-                            item.Key.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                Properties.Resources.critical_16x16.GetHbitmap(),
-                                IntPtr.Zero,
-                                System.Windows.Int32Rect.Empty,
-                                BitmapSizeOptions.FromEmptyOptions());
+                            item.Key.Glyph = Properties.Resources.critical_16x16.GetBitmapImage();
                         else if (item.Value.Errors > 0)
-                            item.Key.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                Properties.Resources.error_16x16.GetHbitmap(),
-                                IntPtr.Zero,
-                                System.Windows.Int32Rect.Empty,
-                                BitmapSizeOptions.FromEmptyOptions());
+                            item.Key.Glyph = Properties.Resources.error_16x16.GetBitmapImage();
                         else if (item.Value.Warnings > 0)
-                            item.Key.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                Properties.Resources.warning_16x16.GetHbitmap(),
-                                IntPtr.Zero,
-                                System.Windows.Int32Rect.Empty,
-                                BitmapSizeOptions.FromEmptyOptions());
+                            item.Key.Glyph = Properties.Resources.warning_16x16.GetBitmapImage();
 
                         item.Value.ScrollToEnd();
                         // At most one page is updated per event.
@@ -333,23 +321,11 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
 
                     // Dar formato a la pestaña si tiene mensaje de error, advertencia o critico
                     if (newPage.CriticalErrors > 0)
-                        newTab.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                            Properties.Resources.critical_16x16.GetHbitmap(),
-                            IntPtr.Zero,
-                            System.Windows.Int32Rect.Empty,
-                            BitmapSizeOptions.FromEmptyOptions());
+                        newTab.Glyph = Properties.Resources.critical_16x16.GetBitmapImage();
                     else if (newPage.Errors > 0)
-                        newTab.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                            Properties.Resources.error_16x16.GetHbitmap(), 
-                            IntPtr.Zero, 
-                            System.Windows.Int32Rect.Empty, 
-                            BitmapSizeOptions.FromEmptyOptions());
+                        newTab.Glyph = Properties.Resources.error_16x16.GetBitmapImage();
                     else if (newPage.Warnings > 0)
-                        newTab.Glyph = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                            Properties.Resources.warning_16x16.GetHbitmap(),
-                            IntPtr.Zero,
-                            System.Windows.Int32Rect.Empty,
-                            BitmapSizeOptions.FromEmptyOptions());
+                        newTab.Glyph = Properties.Resources.warning_16x16.GetBitmapImage();
                     else
                         newTab.Glyph = null;
 
@@ -555,7 +531,7 @@ namespace LORRIVEX.Framework.UI.WPF.Diagnostics
             }
 
             if (MessageHandlerHelper.ShowMessage(Framework.Resources.LocalizableStrings.diagnostics_zipandsendmessage,
-              UI.ViewModels.Helpers.MessageType.YesNo, null) == UI.ViewModels.Helpers.MessageResult.No)
+              UI.ViewModels.Helpers.MessageType.YesNo, null) == UI.ViewModels.Helpers.MessageResult.Yes)
             {
                 incluidFileToSend = true;
             }
