@@ -52,7 +52,12 @@ namespace LORRIVEX.Framework.UI.WPF.Controls
 
 
             // Only notifying objects are watched. Without notifications, command states are not
-            // refreshed on data changes.
+            // refreshed on data changes. The previous object is no longer watched.
+            if (e.OldValue is INotifyPropertyChanged)
+            {
+                (e.OldValue as INotifyPropertyChanged).PropertyChanged -= DataContext_PropertyChanged;
+            }
+
             if (e.NewValue is INotifyPropertyChanged)
             {
                 (e.NewValue as INotifyPropertyChanged).PropertyChanged += DataContext_PropertyChanged;

@@ -128,8 +128,8 @@ namespace LORRIVEX.Framework.UI.WPF.Controls
         /// </summary>
         private static void PageSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var pager = d as PagerControl;
-            pager.OnPropertyChanged("TotalPages");
+            // A larger page size leaves fewer pages, so the current page is pulled back as well.
+            TotalItemsChanged(d, e);
         }
 
         private static void TotalItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
