@@ -78,7 +78,7 @@ namespace LORRIVEX.Framework.UI.WPF.Views
                         else
                         {
                             DevExpress.Xpf.Core.DXMessageBox.Show(
-                                String.Format(LocalizableStrings.feedback_senderror + "\n" + e), 
+                                String.Format(LocalizableStrings.feedback_senderror + "\n{0}", e), 
                                 LocalizableStrings.feedback_send,
                                 MessageBoxButton.OK, 
                                 MessageBoxImage.Error);
